@@ -8,9 +8,7 @@ namespace Quest.ProjectLucy.Plugin.Common
 {
     /// <summary>
     /// Keeps the commands this add-in created, keyed by the name the host reports for each command,
-    /// so later status queries, runs and removal can find them. _commandControlsDictionary and
-    /// _applicationObject are never assigned in this class; they must be set before any method is
-    /// used.
+    /// so later status queries, runs and removal can find them.
     /// </summary>
     public sealed class CommandBarHelper
     {
@@ -18,6 +16,14 @@ namespace Quest.ProjectLucy.Plugin.Common
         public CommandBar MenuBar { get; private set; }
         private DTE2 _applicationObject;
         private AddIn _addInInstance;
+
+        public CommandBarHelper(DTE2 applicationObject, AddIn addInInstance)
+        {
+            _applicationObject = applicationObject;
+            _addInInstance = addInInstance;
+            _commandControlsDictionary = new Dictionary<string, CommandControls>();
+            MenuBar = ((CommandBars)_applicationObject.CommandBars)["MenuBar"];
+        }
 
         /// <summary>
         /// Adds a Command with the given parameters and adds the command to command bar dictionary.

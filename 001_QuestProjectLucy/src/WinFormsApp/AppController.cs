@@ -11,7 +11,7 @@ namespace Quest.ProjectLucy.WinFormsApp
         TraceInProgressPage _traceInProgressPage;
         TraceFinishedPage _traceFinishedPage;
 
-        PermissionErrorPage _permissionErrorPage;
+        UnableToConnectPage _permissionErrorPage;
         UnableToCreateTraceFilePage _unableToCreateTraceFilePage;
 
         MainForm _mainForm;
@@ -106,7 +106,7 @@ namespace Quest.ProjectLucy.WinFormsApp
             {
                 // ServerName is read only when the page is first built; a later change to the
                 // connection string does not reach it.
-                _permissionErrorPage = new PermissionErrorPage { Controller = this, ServerName = Configuration.ServerName };
+                _permissionErrorPage = new UnableToConnectPage { Controller = this, ServerName = Configuration.ServerName };
             }
 
             _mainForm.NavigateTo(_permissionErrorPage);
