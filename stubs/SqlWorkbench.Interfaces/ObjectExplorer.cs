@@ -69,16 +69,16 @@ namespace Microsoft.SqlServer.Management.UI.VSIntegration.ObjectExplorer
     /// </summary>
     public abstract class HierarchyObject
     {
-        readonly Dictionary<string, object> _children = new Dictionary<string, object>();
+        readonly List<object> _children = new List<object>();
 
         public void AddChild(string name, object child)
         {
-            _children[name] = child;
+            _children.Add(child);
         }
 
         public IEnumerable<object> Children
         {
-            get { return _children.Values; }
+            get { return _children; }
         }
     }
 }
