@@ -47,7 +47,8 @@ namespace SsmsStandIn
             MethodInfo method = _target.GetType().GetMethods().FirstOrDefault(m => m.Name == call.MethodName && m.GetParameters().Length == call.ArgCount);
             if (method == null)
                 return new ReturnMessage(new NotImplementedException("The SSMS stand-in has no " + call.MethodBase.DeclaringType.Name + "." + call.MethodName), call);
-            object[] args = call.Args;
+            // An omitted COM argument arrives as Type.Missing, which reflection would refuse.
+            object[] args = call.Args.Select(arg => arg == Type.Missing ? null : arg).ToArray();
             try
             {
                 return new ReturnMessage(method.Invoke(_target, args), args, args.Length, call.LogicalCallContext, call);
@@ -135,6 +136,7 @@ namespace SsmsStandIn
         public readonly string Name;
         public readonly string Caption;
         public object[] Bindings = new object[0];
+        readonly List<HostControl> _controls = new List<HostControl>();
 
         public HostCommand(Host host, string name, string caption)
         {
@@ -158,14 +160,21 @@ namespace SsmsStandIn
             Bindings = (object[])bindings;
         }
 
+        /// <summary>
+        /// Deletes the command and the controls still on a bar for it.
+        /// </summary>
         public void Delete()
         {
             _host.Commands.Remove(this);
+            foreach (HostControl control in _controls)
+                control.Bar.Controls.Remove(control);
         }
 
         public object AddControl(object owner, int position)
         {
-            return ((HostBar)HostProxy.TargetOf(owner)).Insert(new HostControl(Caption, null), position);
+            var control = new HostControl(Caption, null);
+            _controls.Add(control);
+            return ((HostBar)HostProxy.TargetOf(owner)).Insert(control, position);
         }
     }
 

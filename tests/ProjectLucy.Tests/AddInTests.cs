@@ -60,11 +60,18 @@ namespace ProjectLucy.Tests
             return ObjectExplorerForm.ContextMenuFor(node).Items.Cast<ToolStripItem>().Select(item => item.Text).ToArray();
         }
 
+        readonly int[] _runningBefore = ProjectLucyProcesses();
+
         static int[] ProjectLucyProcesses()
         {
             return Directory.GetDirectories("/proc").Select(Path.GetFileName).Where(pid => pid.All(char.IsDigit))
                 .Where(pid => { try { return File.ReadAllText("/proc/" + pid + "/cmdline").Contains("ProjectLucy.exe"); } catch (IOException) { return false; } })
                 .Select(int.Parse).ToArray();
+        }
+
+        int[] StartedProjectLucyProcesses()
+        {
+            return ProjectLucyProcesses().Except(_runningBefore).ToArray();
         }
 
         [Fact]
@@ -102,18 +109,18 @@ namespace ProjectLucy.Tests
             _host.Tree.SelectedNode = AddServer("offline", null);
             Func<ToolStripItem> item = () => ObjectExplorerForm.ContextMenuFor(_host.Tree.SelectedNode).Items[1];
             Assert.NotNull(Ui.WhenOpen<Form>(() => item().PerformClick(), form => form.Text));
-            Assert.Empty(ProjectLucyProcesses());
+            Assert.Empty(StartedProjectLucyProcesses());
 
             _host.Tree.SelectedNode = Server;
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ProjectLucy.exe");
             File.Move(exe, exe + ".away");
             Assert.NotNull(Ui.WhenOpen<Form>(() => item().PerformClick(), form => form.Text));
             File.Move(exe + ".away", exe);
-            Assert.Empty(ProjectLucyProcesses());
+            Assert.Empty(StartedProjectLucyProcesses());
 
             item().PerformClick();
-            Assert.True(Ui.WaitFor(() => ProjectLucyProcesses().Length == 1));
-            int pid = ProjectLucyProcesses()[0];
+            Assert.True(Ui.WaitFor(() => StartedProjectLucyProcesses().Length == 1));
+            int pid = StartedProjectLucyProcesses()[0];
             string environment = File.ReadAllText("/proc/" + pid + "/environ");
             System.Diagnostics.Process.GetProcessById(pid).Kill();
             Assert.Contains("\0ConnectionString=" + ConnectionString + "\0", environment);
