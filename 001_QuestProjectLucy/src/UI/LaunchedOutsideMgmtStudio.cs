@@ -45,29 +45,25 @@ namespace Quest.ProjectLucy.UI
             // 
             // label16
             // 
-            label16.AutoSize = true;
             label16.Font = new Font("Segoe UI", 12F, FontStyle.Regular, GraphicsUnit.Pixel, ((byte)(0)));
             label16.Location = new Point(20, 20);
-            label16.MaximumSize = new Size(340, 0);
             label16.Name = "label16";
-            label16.Size = new Size(320, 15);
+            label16.Size = new Size(340, 36);
             label16.TabIndex = 0;
             label16.Text = "Project Lucy is started from SQL Server Management Studio.";
             // 
             // label2
             // 
-            label2.AutoSize = true;
             label2.Font = new Font("Segoe UI", 11F, FontStyle.Regular, GraphicsUnit.Pixel, ((byte)(0)));
-            label2.Location = new Point(20, 50);
-            label2.MaximumSize = new Size(340, 0);
+            label2.Location = new Point(20, 60);
             label2.Name = "label2";
-            label2.Size = new Size(320, 26);
+            label2.Size = new Size(340, 36);
             label2.TabIndex = 1;
             label2.Text = "Right-click on a server in the Object Explorer window to access the plugin.";
             // 
             // btnClose
             // 
-            btnClose.Location = new Point(285, 95);
+            btnClose.Location = new Point(285, 105);
             btnClose.Name = "btnClose";
             btnClose.Size = new Size(75, 25);
             btnClose.TabIndex = 2;
@@ -79,7 +75,7 @@ namespace Quest.ProjectLucy.UI
             AcceptButton = btnClose;
             AutoScaleDimensions = new SizeF(6F, 13F);
             AutoScaleMode = AutoScaleMode.Font;
-            ClientSize = new Size(380, 135);
+            ClientSize = new Size(380, 145);
             Controls.Add(label16);
             Controls.Add(label2);
             Controls.Add(btnClose);

@@ -76,13 +76,11 @@ namespace Quest.ProjectLucy.UI
             // 
             // lblTraceFilePath
             // 
-            lblTraceFilePath.AutoSize = true;
             lblTraceFilePath.Font = new Font("Segoe UI", 13F, FontStyle.Italic, GraphicsUnit.Pixel, ((byte)(0)));
             lblTraceFilePath.ForeColor = SystemColors.ControlDarkDark;
             lblTraceFilePath.Location = new Point(55, 85);
-            lblTraceFilePath.MaximumSize = new Size(420, 0);
             lblTraceFilePath.Name = "lblTraceFilePath";
-            lblTraceFilePath.Size = new Size(64, 17);
+            lblTraceFilePath.Size = new Size(420, 40);
             lblTraceFilePath.TabIndex = 1;
             lblTraceFilePath.Text = "[trace file]";
             // 
