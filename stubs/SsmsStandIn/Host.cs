@@ -238,11 +238,6 @@ namespace SsmsStandIn
             Caption = caption;
         }
 
-        public bool get_BeginGroup()
-        {
-            return BeginGroup;
-        }
-
         public void set_BeginGroup(bool beginGroup)
         {
             BeginGroup = beginGroup;

@@ -5,7 +5,6 @@
 // its menu handler and the handler's children, and unloads the add-in when it closes.
 // Usage: SsmsStandIn.exe "<connection string>"
 using System;
-using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Data;
