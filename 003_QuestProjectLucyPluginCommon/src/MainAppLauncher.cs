@@ -24,14 +24,16 @@ namespace Quest.ProjectLucy.Plugin.Common
 
             try
             {
-                Process p = new Process();
-                // The connection string reaches the child process through an environment variable
-                // rather than the command line. Setting EnvironmentVariables requires
-                // UseShellExecute to be false, as set on the next line.
-                p.StartInfo.EnvironmentVariables["ConnectionString"] = connectionString;
-                p.StartInfo.UseShellExecute = false;
-                p.StartInfo.FileName = ProjectLucyExe;
-                p.Start();
+                using (Process p = new Process())
+                {
+                    // The connection string reaches the child process through an environment variable
+                    // rather than the command line. Setting EnvironmentVariables requires
+                    // UseShellExecute to be false, as set on the next line.
+                    p.StartInfo.EnvironmentVariables["ConnectionString"] = connectionString;
+                    p.StartInfo.UseShellExecute = false;
+                    p.StartInfo.FileName = ProjectLucyExe;
+                    p.Start();
+                }
             }
             catch (Exception ex)
             {
