@@ -18,7 +18,7 @@ namespace Quest.ProjectLucy.UI
         /// ServerName is copied only on Load, so set it before the page is first shown; later
         /// changes don't reach the label.
         /// </summary>
-        private void PermissionErrorPage_Load(object sender, EventArgs e)
+        private void UnableToConnectPage_Load(object sender, EventArgs e)
         {
             lblServer.Text = ServerName;
         }
@@ -201,7 +201,7 @@ namespace Quest.ProjectLucy.UI
             Controls.Add(label1);
             Name = "UnableToConnectPage";
             Size = new Size(550, 360);
-            Load += new EventHandler(PermissionErrorPage_Load);
+            Load += new EventHandler(UnableToConnectPage_Load);
             panel3.ResumeLayout(false);
             panel3.PerformLayout();
             ((ISupportInitialize)pictureBox2).EndInit();

@@ -11,7 +11,7 @@ namespace Quest.ProjectLucy.WinFormsApp
         TraceInProgressPage _traceInProgressPage;
         TraceFinishedPage _traceFinishedPage;
 
-        UnableToConnectPage _permissionErrorPage;
+        UnableToConnectPage _unableToConnectPage;
         UnableToCreateTraceFilePage _unableToCreateTraceFilePage;
 
         MainForm _mainForm;
@@ -76,7 +76,7 @@ namespace Quest.ProjectLucy.WinFormsApp
 
             // Permissions are checked before Start, so no trace is attempted without them.
             if(!tracing.CheckPermissions()) {
-                ShowPermissionErrorPage();
+                ShowUnableToConnectPage();
                 return;
             }
 
@@ -100,16 +100,16 @@ namespace Quest.ProjectLucy.WinFormsApp
             StartTracing(_traceConfigurationForRetry);
         }
 
-        void ShowPermissionErrorPage()
+        void ShowUnableToConnectPage()
         {
-            if (_permissionErrorPage == null)
+            if (_unableToConnectPage == null)
             {
                 // ServerName is read only when the page is first built; a later change to the
                 // connection string does not reach it.
-                _permissionErrorPage = new UnableToConnectPage { Controller = this, ServerName = Configuration.ServerName };
+                _unableToConnectPage = new UnableToConnectPage { Controller = this, ServerName = Configuration.ServerName };
             }
 
-            _mainForm.NavigateTo(_permissionErrorPage);
+            _mainForm.NavigateTo(_unableToConnectPage);
         }
 
         void ShowUnableToCreateTraceFilePage(string traceFilePath, string errorMessage)
