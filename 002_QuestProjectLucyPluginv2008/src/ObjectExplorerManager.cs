@@ -116,38 +116,38 @@ namespace Quest.ProjectLucy.Plugin.v2008
 			int count;
 			INodeInformation[] nodes;
 
-			object oe = GetObjectExplorerService();
+			IObjectExplorerService oe = GetObjectExplorerService();
 
-			(oe as IObjectExplorerService).GetSelectedNodes(out count, out nodes);
+			oe.GetSelectedNodes(out count, out nodes);
 
 			// This walks the service's Container, then Components, to a ContextService and its
 			// ObjectExplorerContext, all by reflection; any missing member fails with a null
 			// reference.
-			var pi = oeContainerType.GetProperty("Container", BindingFlags.Instance | BindingFlags.Public);
+			var containerProperty = oeContainerType.GetProperty("Container", BindingFlags.Instance | BindingFlags.Public);
 
-			object OEContainer = pi.GetValue(oe, null);
+			object oeContainer = containerProperty.GetValue(oe, null);
 
-			var pi2 = OEContainer.GetType().GetProperty("Components", BindingFlags.Instance | BindingFlags.Public);
+			var componentsProperty = oeContainer.GetType().GetProperty("Components", BindingFlags.Instance | BindingFlags.Public);
 
-			ComponentCollection components = pi2.GetValue(OEContainer, null) as System.ComponentModel.ComponentCollection;
+			ComponentCollection components = componentsProperty.GetValue(oeContainer, null) as ComponentCollection;
 
 			// This is a substring match on the type name, and the first match wins.
-			var svc = (from cmp in components.OfType<System.ComponentModel.Component>()
+			var contextService = (from cmp in components.OfType<Component>()
 					   where cmp.GetType().FullName.Contains("ContextService")
 					   select cmp).FirstOrDefault();
 
-			if (svc == null)
+			if (contextService == null)
 				throw new Exception("Can't find ObjectExplorer ContextService.");
 
-			var pi4 = svc.GetType().GetProperty("ObjectExplorerContext", BindingFlags.Instance | BindingFlags.Public);
+			var contextProperty = contextService.GetType().GetProperty("ObjectExplorerContext", BindingFlags.Instance | BindingFlags.Public);
 
-			var ctxService = pi4.GetValue(svc, null);
+			var oeContext = contextProperty.GetValue(contextService, null);
 
-			EventInfo eventInfo = ctxService.GetType().GetEvent("CurrentContextChanged", BindingFlags.Instance | BindingFlags.Public);
+			EventInfo eventInfo = oeContext.GetType().GetEvent("CurrentContextChanged", BindingFlags.Instance | BindingFlags.Public);
 
 			Delegate d = Delegate.CreateDelegate(eventInfo.EventHandlerType, this, method);
 
-			eventInfo.AddEventHandler(ctxService, d);
+			eventInfo.AddEventHandler(oeContext, d);
 
 		}
 
