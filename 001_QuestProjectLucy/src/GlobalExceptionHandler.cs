@@ -39,7 +39,7 @@ namespace Quest.ProjectLucy
 
         public static void ShowErrorForm(Exception exception)
         {
-            var form = new Quest.ProjectLucy.UI.UnknownErrorForm(exception == null ? "" : exception.ToString());
+            var form = new UnknownErrorForm(exception == null ? "" : exception.ToString());
             form.ShowDialog();
         }
 
