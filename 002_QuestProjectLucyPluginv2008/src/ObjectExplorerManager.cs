@@ -133,8 +133,8 @@ namespace Quest.ProjectLucy.Plugin.v2008
 
 			// This is a substring match on the type name, and the first match wins.
 			var contextService = (from cmp in components.OfType<Component>()
-					   where cmp.GetType().FullName.Contains("ContextService")
-					   select cmp).FirstOrDefault();
+								  where cmp.GetType().FullName.Contains("ContextService")
+								  select cmp).FirstOrDefault();
 
 			if (contextService == null)
 				throw new Exception("Can't find ObjectExplorer ContextService.");
